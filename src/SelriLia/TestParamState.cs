@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace SelriLia
+{
+    /// <summary>
+    /// Test screen for parameter injection, covering an unknown name and a type mismatch; only
+    /// public fields are scanned, so these private fields are not touched.
+    /// </summary>
+    public class TestParamState : BaseState
+    {
+        [StateParameter("FirebaseController")]
+        private FirebaseController firebaseController;
+
+        [StateParameter("Invalid")]
+        private GameObject invalidParameter;
+
+        [StateParameter("RootStateMachine")]
+        private StateMachine rootStateMachine;
+
+        [StateParameter("RootStateMachine")]
+        private Transform wrongType;
+
+        [StateParameter("Invalid2")]
+        private string invalidParameter2;
+
+        public TestParamState(GameObject stateRoot, GameObject statePrefab, string id) : base(stateRoot, statePrefab, id)
+        {
+        }
+    }
+}
