@@ -20,7 +20,8 @@ public class DialogBoxManager : MonoBehaviour {
 
         // The callback is captured per dialog, so each dialog runs its own action when its button
         // is pressed.
-        currentDialogBox.FirstButtonClicked += () => OnFirstButtonClicked(buttonCallback);
+        var dialogBox = currentDialogBox;
+        dialogBox.FirstButtonClicked += () => OnFirstButtonClicked(dialogBox, buttonCallback);
     }
 
     public void PresentCancellableDialog(Canvas parentCanvas, string mainText, string buttonText, string button2Text, System.Action buttonCallback = null, System.Action button2Callback = null, bool withBacking = true) {
@@ -35,28 +36,27 @@ public class DialogBoxManager : MonoBehaviour {
         // like the single-button dialog.
         currentDialogBox.SecondButtonEnabled = button2Text != null;
 
-        currentDialogBox.FirstButtonClicked += () => OnFirstButtonClicked(buttonCallback);
-        currentDialogBox.SecondButtonClicked += () => OnSecondButtonClicked(button2Callback);
+        var dialogBox = currentDialogBox;
+        dialogBox.FirstButtonClicked += () => OnFirstButtonClicked(dialogBox, buttonCallback);
+        dialogBox.SecondButtonClicked += () => OnSecondButtonClicked(dialogBox, button2Callback);
     }
 
     /// <summary>
-    /// The callback runs before the dialog is destroyed, so it can still read the dialog. Only one
-    /// dialog is tracked; if another is presented first, this destroys the newer one.
+    /// The callback runs before the dialog is destroyed, so it can still read the dialog. The dialog
+    /// closed is the one whose button was pressed, even when a newer one is up.
     /// </summary>
-    private void OnFirstButtonClicked(System.Action buttonCallback) {
+    private void OnFirstButtonClicked(DialogBox dialogBox, System.Action buttonCallback) {
         Debug.Log("Button clicked");
         if (buttonCallback != null) {
             buttonCallback();
         }
-        DestroyImmediate(currentDialogBox.gameObject);
-        currentDialogBox = null;
+        DestroyImmediate(dialogBox.gameObject);
     }
 
-    private void OnSecondButtonClicked(System.Action buttonCallback) {
+    private void OnSecondButtonClicked(DialogBox dialogBox, System.Action buttonCallback) {
         if (buttonCallback != null) {
             buttonCallback();
         }
-        DestroyImmediate(currentDialogBox.gameObject);
-        currentDialogBox = null;
+        DestroyImmediate(dialogBox.gameObject);
     }
 }

@@ -225,8 +225,7 @@ public class FloorTrackingConfig : MonoBehaviour
   {
     MasterEnable = !MasterEnable;
     toggleButton.SetBool("active", MasterEnable);
-    // Raises the event with the new state; with no subscribers the delegate is null and this
-    // throws.
-    _OnToggle(MasterEnable);
+    // Raises the event with the new state, only when someone listens.
+    _OnToggle?.Invoke(MasterEnable);
   }
 }

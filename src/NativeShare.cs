@@ -231,7 +231,7 @@ public class NativeShare : MonoBehaviour
 	/// under persistentDataPath, which is where the share methods look.
 	/// </summary>
 	public void CaptureScreenshot(bool usePersistentDataPath, string outputImageFilename, 
-	string absoluteImagePath, bool withBorder, bool withWaterMark)
+	string absoluteImagePath = "", bool withBorder = false, bool withWaterMark = false)
 	{
 		string destination = string.Empty;
 		if(usePersistentDataPath)

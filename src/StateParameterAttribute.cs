@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Marks a public field to be filled with the parameter of this name.
+/// Marks an instance field (any access level) to be filled with the parameter of this name.
 /// </summary>
 [AttributeUsage(AttributeTargets.Field)]
 public class StateParameterAttribute : Attribute

@@ -117,7 +117,7 @@ namespace SelriLia
 			// finish, so the next state never appears under the old one.
 			AnimateOut(()=> {
 				StateRequestsChange.Invoke(nextStateID, arguments);
-			});
+			}, arguments);
 		}
 
 		void OnStateBehaviourRequestsBack()

@@ -121,9 +121,8 @@ namespace SelriLia
 
         private void AssignParamsToNonStateObject(object assignableObject)
         {
-            // Only public instance fields count; private fields that carry the attribute are
-            // silently ignored.
-            var paramFields = assignableObject.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(x => Attribute.GetCustomAttribute(x, typeof(StateParameterAttribute)) != null);
+            // Instance fields of any access level count (private ones of base classes are not seen).
+            var paramFields = assignableObject.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => Attribute.GetCustomAttribute(x, typeof(StateParameterAttribute)) != null);
 
             var failedParams = new List<FieldInfo>();
             foreach (var paramField in paramFields)
@@ -179,7 +178,7 @@ namespace SelriLia
             }
 
             var state = stateEntry.CallConstructor(this.stateRoot);
-            var paramFields = state.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(x => Attribute.GetCustomAttribute(x, typeof(StateParameterAttribute)) != null);        
+            var paramFields = state.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => Attribute.GetCustomAttribute(x, typeof(StateParameterAttribute)) != null);        
             
             var failedParams = new List<FieldInfo>();
             foreach (var paramField in paramFields)

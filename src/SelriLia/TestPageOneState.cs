@@ -17,8 +17,6 @@ namespace SelriLia
         public override void Start()
         {
             base.Start();
-            // Only public fields are injected, so this private-access check depends on the field
-            // staying public.
             Debug.LogFormat("State TestPageOneState did{0} get its AssetStore parameter set", assetStore == null ? " not": string.Empty);
         }
 

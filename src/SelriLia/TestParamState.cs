@@ -3,8 +3,8 @@ using UnityEngine;
 namespace SelriLia
 {
     /// <summary>
-    /// Test screen for parameter injection, covering an unknown name and a type mismatch; only
-    /// public fields are scanned, so these private fields are not touched.
+    /// Test screen for parameter injection, covering an unknown name and a type mismatch; each
+    /// failure is logged and the state goes on.
     /// </summary>
     public class TestParamState : BaseState
     {

@@ -1,0 +1,157 @@
+// Stand-in for the Unity engine's meshes and renderers (Mesh, MeshFilter, Renderer, MeshRenderer,
+// SkinnedMeshRenderer, LineRenderer, ParticleSystem, Material, Shader, BoneWeight): nothing is drawn;
+// they hold what they are given, and Mesh computes its normals and bounds.
+using System;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+    }
+
+    public struct BoneWeight
+    {
+        public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+        public float weight0, weight1, weight2, weight3;
+    }
+
+    public class Mesh : Object
+    {
+        Vector3[] _vertices = new Vector3[0], _normals = new Vector3[0];
+        Vector2[] _uv = new Vector2[0];
+        int[] _triangles = new int[0];
+        Matrix4x4[] _bindposes = new Matrix4x4[0];
+        BoneWeight[] _boneWeights = new BoneWeight[0];
+
+        static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
+
+        // As in Unity, the arrays are copied in and out.
+        public Vector3[] vertices { get => Copy(_vertices); set => _vertices = Copy(value); }
+        public Vector3[] normals { get => Copy(_normals); set => _normals = Copy(value); }
+        public Vector2[] uv { get => Copy(_uv); set => _uv = Copy(value); }
+        public Matrix4x4[] bindposes { get => Copy(_bindposes); set => _bindposes = Copy(value); }
+        public BoneWeight[] boneWeights { get => Copy(_boneWeights); set => _boneWeights = Copy(value); }
+        public Bounds bounds { get; set; }
+
+        public int[] triangles
+        {
+            get => Copy(_triangles);
+            set
+            {
+                value = Copy(value);
+                if (value.Length % 3 != 0) { Debug.LogError("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3."); return; }
+                if (Array.Exists(value, i => i < 0 || i >= _vertices.Length))
+                {
+                    Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+                    return;
+                }
+                _triangles = value;
+            }
+        }
+
+        // Area-weighted vertex normals of the triangles (clockwise winding faces the viewer).
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[_vertices.Length];
+            for (int t = 0; t + 2 < _triangles.Length; t += 3)
+            {
+                int a = _triangles[t], b = _triangles[t + 1], c = _triangles[t + 2];
+                Vector3 face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
+                n[a] += face; n[b] += face; n[c] += face;
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            _normals = n;
+        }
+
+        public void RecalculateBounds()
+        {
+            if (_vertices.Length == 0) { bounds = default; return; }
+            Vector3 min = _vertices[0], max = _vertices[0];
+            foreach (var v in _vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
+            var b = new Bounds();
+            b.SetMinMax(min, max);
+            bounds = b;
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        [SerializeField] Mesh m_Mesh;
+        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] Material m_Material;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public Material material { get => m_Material; set => m_Material = value; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        [SerializeField] Transform[] m_Bones = new Transform[0];
+        [SerializeField] Mesh m_Mesh;
+        [SerializeField] Transform m_RootBone;
+        public Transform[] bones { get => m_Bones; set => m_Bones = value ?? new Transform[0]; }
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+        public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] Vector3[] m_Positions = new Vector3[0];
+        [SerializeField] bool m_Loop;
+        public bool loop { get => m_Loop; set => m_Loop = value; }
+
+        public int positionCount
+        {
+            get => m_Positions.Length;
+            set { var p = m_Positions; Array.Resize(ref p, Math.Max(0, value)); m_Positions = p; }
+        }
+        // Only the first positionCount entries are used, as in Unity.
+        public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
+        public int GetPositions(Vector3[] positions)
+        {
+            int n = Math.Min(positions.Length, m_Positions.Length);
+            Array.Copy(m_Positions, positions, n);
+            return n;
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public struct Particle
+        {
+            public Vector3 position;
+            public float startSize;
+            public Color32 startColor;
+        }
+
+        Particle[] particles = new Particle[0];
+        public int particleCount => particles.Length;
+
+        public void SetParticles(Particle[] particles) => SetParticles(particles, particles.Length);
+        public void SetParticles(Particle[] particles, int size)
+        {
+            this.particles = new Particle[Math.Min(size, particles.Length)];
+            Array.Copy(particles, this.particles, this.particles.Length);
+        }
+        public int GetParticles(Particle[] particles)
+        {
+            int n = Math.Min(particles.Length, this.particles.Length);
+            Array.Copy(this.particles, particles, n);
+            return n;
+        }
+    }
+}
