@@ -131,6 +131,7 @@ public static class Program
         if (raw && raw.texture) line.Append(" [image " + raw.texture.width + "x" + raw.texture.height + "]");
         if (button && !button.interactable) line.Append(" (disabled)");
         if (slider) line.Append(" value=" + slider.value);
+        if (go.GetComponent<Scrollbar>() is Scrollbar bar) line.Append(" value=" + bar.value);
         if (camera) line.Append(camera.enabled ? " [camera]" : " [camera off]");
         if (web) line.Append(web.Visible ? " [web view: " : " [hidden web view: ").Append(web.PageText == null ? "no page" : Regex.Match(web.PageText, "<title>(.*)</title>").Groups[1].Value).Append("]");
         if (t.localScale != Vector3.one) line.Append(" scale " + t.localScale);

@@ -1,12 +1,11 @@
 // Stand-in for TextMesh Pro's UI text (TMPro TMP_Text, TextMeshProUGUI): holds its text and colour.
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
 {
     public abstract class TMP_Text : Graphic
     {
-        [SerializeField] string m_text = "";
+        string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
     }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
@@ -19,6 +20,7 @@ namespace UnityEngine
         }
 
         static Store data;
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
         // Read back from the file at first use after start or Engine.Reset.
@@ -27,7 +29,7 @@ namespace UnityEngine
             get
             {
                 if (data != null) return data;
-                try { if (File.Exists(FilePath)) data = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)); }
+                try { if (File.Exists(FilePath)) data = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), options); }
                 catch (Exception e) { Debug.LogException(e); }
                 return data ??= new Store();
             }
@@ -43,7 +45,7 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => D.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key);
         public static void DeleteKey(string key) { D.ints.Remove(key); D.floats.Remove(key); D.strings.Remove(key); }
-        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(D));
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(D, options));
     }
 
     public static class JsonUtility
@@ -54,6 +56,7 @@ namespace UnityEngine
         {
             WriteIndented = indent,
             IndentSize = 4,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
             NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { Contract } },
         };

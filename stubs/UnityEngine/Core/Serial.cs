@@ -51,10 +51,12 @@ namespace UnityEngine
             return null;
         }
 
+        // Only fields a script would serialize: public or [SerializeField].
         internal static void Fill(object o, int depth)
         {
             foreach (var f in Fields(o.GetType()))
-                if (f.GetValue(o) == null && Default(f.FieldType, depth) is object d) f.SetValue(o, d);
+                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && f.GetValue(o) == null
+                    && Default(f.FieldType, depth) is object d) f.SetValue(o, d);
         }
 
         // A copy as the serializer makes it: references to objects in the copied hierarchy go to their clones.

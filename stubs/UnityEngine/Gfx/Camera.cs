@@ -8,17 +8,12 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        [SerializeField] RenderTexture m_TargetTexture;
-        [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-        [SerializeField] float m_FieldOfView = 60f;
-        [SerializeField] float m_NearClipPlane = 0.3f;
-
-        public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
-        public CameraClearFlags clearFlags { get => m_ClearFlags; set => m_ClearFlags = value; }
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public int pixelWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
-        public int pixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
+        public RenderTexture targetTexture { get; set; }
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => (float)pixelWidth / pixelHeight;
 
         // Enabled cameras active in the hierarchy, in creation order.
@@ -29,10 +24,10 @@ namespace UnityEngine
         // Ray from the near plane through a viewport point (0..1 on x and y).
         public Ray ViewportPointToRay(Vector3 p)
         {
-            float t = Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+            float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             var local = new Vector3((2f * p.x - 1f) * t * aspect, (2f * p.y - 1f) * t, 1f);
             Vector3 dir = transform.rotation * local;
-            return new Ray(transform.position + dir * m_NearClipPlane, dir);
+            return new Ray(transform.position + dir * nearClipPlane, dir);
         }
 
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));

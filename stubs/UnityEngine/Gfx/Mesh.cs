@@ -83,36 +83,28 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        [SerializeField] Mesh m_Mesh;
-        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+        public Mesh mesh { get; set; }
+        public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_Material;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material material { get => m_Material; set => m_Material = value; }
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
-        [SerializeField] Transform[] m_Bones = new Transform[0];
-        [SerializeField] Mesh m_Mesh;
-        [SerializeField] Transform m_RootBone;
-        public Transform[] bones { get => m_Bones; set => m_Bones = value ?? new Transform[0]; }
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-        public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public Mesh sharedMesh { get; set; }
     }
 
     public class LineRenderer : Renderer
     {
-        [SerializeField] Vector3[] m_Positions = new Vector3[0];
-        [SerializeField] bool m_Loop;
-        public bool loop { get => m_Loop; set => m_Loop = value; }
+        Vector3[] m_Positions = new Vector3[0];
+        public bool loop { get; set; }
 
         public int positionCount
         {

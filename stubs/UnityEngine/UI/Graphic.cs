@@ -4,8 +4,7 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour
     {
-        [SerializeField] Color m_Color = Color.white;
-        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual Color color { get; set; } = Color.white;
 
         // A UI graphic needs a RectTransform (RequireComponent in Unity); one replaces the plain Transform on first use.
         public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
@@ -13,19 +12,17 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        [SerializeField] string m_Text = "";
+        string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 
     public class Image : Graphic
     {
-        [SerializeField] Sprite m_Sprite;
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Sprite sprite { get; set; }
     }
 
     public class RawImage : Graphic
     {
-        [SerializeField] Texture m_Texture;
-        public Texture texture { get => m_Texture; set => m_Texture = value; }
+        public Texture texture { get; set; }
     }
 }

@@ -7,28 +7,23 @@ namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+        float m_MinValue, m_MaxValue = 1f, m_Value;
 
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         // Changing the range re-clamps the value, as in Unity.
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
@@ -39,7 +34,7 @@ namespace UnityEngine.UI
             float v = m_MinValue < m_MaxValue ? Mathf.Clamp(input, m_MinValue, m_MaxValue) : Mathf.Clamp(input, m_MaxValue, m_MinValue);
             if (v == m_Value) return;
             m_Value = v;
-            m_OnValueChanged?.Invoke(v);
+            onValueChanged?.Invoke(v);
         }
     }
 
@@ -47,10 +42,9 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_Value;
-        [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
+        float m_Value;
 
-        public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
         public float value
         {
             get => m_Value;
@@ -59,7 +53,7 @@ namespace UnityEngine.UI
                 float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
-                m_OnValueChanged?.Invoke(v);
+                onValueChanged?.Invoke(v);
             }
         }
     }
