@@ -25,7 +25,8 @@ public static class Program
             if (words.Length == 0) continue;
             if (Console.IsInputRedirected) Console.WriteLine("> " + line);
             if (words[0] == "quit") break;
-            Command(words);
+            try { Command(words); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("Bad command: " + line); }
             Engine.Step();
         }
     }

@@ -48,6 +48,12 @@ public class UniWebView : MonoBehaviour
         StartCoroutine(Navigate(url));
     }
 
+    // Host feed: the user follows a link on the shown page; a relative link resolves against it.
+    public void OpenLink(string href)
+    {
+        Load(current >= 0 ? new Uri(new Uri(history[current]), href).ToString() : href);
+    }
+
     public void GoBack() { if (CanGoBack) StartCoroutine(Navigate(history[--current])); }
 
     public void GoForward() { if (CanGoForward) StartCoroutine(Navigate(history[++current])); }

@@ -49,7 +49,6 @@ namespace UnityEngine
         public bool isPlaying => playing != null;
 
         public void AddClip(AnimationClip clip, string newName) => clips[newName] = clip;
-        public AnimationClip GetClip(string name) => clips.TryGetValue(name, out var c) ? c : null;
 
         public bool Play(string animation)
         {

@@ -131,7 +131,6 @@ namespace UnityEngine
         }
 
         Particle[] particles = new Particle[0];
-        public int particleCount => particles.Length;
 
         public void SetParticles(Particle[] particles) => SetParticles(particles, particles.Length);
         public void SetParticles(Particle[] particles, int size)
