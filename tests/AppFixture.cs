@@ -119,9 +119,10 @@ public abstract class AppTest : IDisposable
     protected static string[] Dialogs() => Active().Where(g => g.name == "Dialog(Clone)")
         .Select(g => g.GetComponent<DialogBox>().MainText).ToArray();
 
-    // Presses a button of the topmost dialog.
-    protected static void Answer(int button = 1) =>
-        Active().Last(g => g.name == "Dialog(Clone)").transform.Find("Button" + button).GetComponent<Button>().onClick.Invoke();
+    // Presses a button of the topmost dialog (whose message starts so).
+    protected static void Answer(int button = 1, string message = "") =>
+        Active().Last(g => g.name == "Dialog(Clone)" && g.GetComponent<DialogBox>().MainText.StartsWith(message))
+            .transform.Find("Button" + button).GetComponent<Button>().onClick.Invoke();
 
     // A touch through the phases, a frame each, then none.
     protected static void Touch(Vector2 at, Vector2 delta, params TouchPhase[] phases)
@@ -154,5 +155,8 @@ public abstract class AppTest : IDisposable
         throw new MissingFieldException(field);
     }
 
-    protected string File(string name) => Path.Combine(Data, name);
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) =>
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected.x},{expected.y},{expected.z} got {actual.x},{actual.y},{actual.z}");
+
+    protected string DataFile(string name) => Path.Combine(Data, name);
 }

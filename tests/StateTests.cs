@@ -78,7 +78,6 @@ public class StateTests : AppTest
         Assert.Contains("State PageOne has object parameter field AssetStore, but there is no parameter of that name available in the current factory!", log);
         Assert.Contains("State TestPageOneState did get its AssetStore parameter set", log);
 
-        Click("TestSub", "GoToSection", "TestParamState");
         Go("ExitButton");
         Assert.Equal("TestParamState", Current());
         log = Log();
