@@ -60,6 +60,10 @@ public class StateTests : AppTest
         Assert.Equal("MainMenu", Current());
         Back(); // the splash is not on the stack
         Assert.Equal("MainMenu", Current());
+        DeviceInfo.ARKitSupported = false;
+        Go("TermsButton");
+        Go("CharactersButton"); // the menu's: the screen the device can run
+        Assert.Equal("CharactersWikitude", Current());
     }
 
     [Fact]
