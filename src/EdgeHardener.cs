@@ -121,7 +121,8 @@ public class EdgeHardener : MonoBehaviour
     // The split delay only restarts when a new rigid edge appeared in this call.
     if (incrDelayCounter)
     {
-      _surfEdgeConnections.AddRange(_newSurfEdgeConnections);
+      // Pending connections are kept once each; ones merged into another chain are dropped.
+      _surfEdgeConnections = _surfEdgeConnections.Where((c) => !c.isEmpty).Union(_newSurfEdgeConnections).ToList();
       createSplitEdgesEvent();
     }
     if (_edgeVisualizer)
@@ -143,7 +144,7 @@ public class EdgeHardener : MonoBehaviour
   public void splitConnectedEdges()
   {
     // Only the connections in _newSurfEdgeConnections are split; their results are appended to
-    // _splitEdges, which is never cleared.
+    // _splitEdges, which is never cleared, and the pending list is emptied so each is split once.
     List<SurfEdge> edges = new List<SurfEdge>();
     foreach (SurfEdgeConnection edgeConn in _newSurfEdgeConnections)
     {
@@ -155,6 +156,7 @@ public class EdgeHardener : MonoBehaviour
       _edgeVisualizer.drawEdgeLines(edges);
     }
     _splitEdges.AddRange(edges);
+    _newSurfEdgeConnections.Clear();
   }
 
   public List<SurfEdge> getSmoothedEdges()

@@ -107,8 +107,7 @@ public class FloorObjectPrefab
     pt.y += go.transform.lossyScale.y / 2.0f;
     go.transform.position = pt;
 
-    incrementPlaceCount();
-
+    // The count was already raised when the prefab was picked for this edge.
     return go;
   }
 

@@ -8,17 +8,18 @@ public class GlobalValues : MonoBehaviour
 
     private void Awake()
     {
-        // A newer instance replaces the static reference, so the latest Awake always wins.
+        // A newer instance replaces the static reference, so the latest Awake always wins; the
+        // older one's persistent object goes with it.
         if (instance != null)
         {
-            DestroyImmediate(instance);
+            DestroyImmediate(instance.gameObject);
         }
 
         instance = this;
         DontDestroyOnLoad(gameObject);
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         instance = null;
     }

@@ -190,8 +190,8 @@ public class NativeShare : MonoBehaviour
 		AndroidJavaClass uriClassObject = new AndroidJavaClass("android.net.Uri");
 		AndroidJavaObject uriObject = uriClassObject.CallStatic<AndroidJavaObject>("parse", "file://" + destination);
 		sendIntent.Call<AndroidJavaObject>("putExtra", sendIntentClassObject.GetStatic<string>("EXTRA_STREAM"), uriObject);
-		// The intent is tagged audio/wav, while the default audioName has an .mp3 extension.
-		sendIntent.Call<AndroidJavaObject>("setType", "audio/wav");
+		// Tagged to match the default audioName's .mp3 extension.
+		sendIntent.Call<AndroidJavaObject>("setType", "audio/mpeg");
 		sendIntent.Call<AndroidJavaObject>("putExtra", sendIntentClassObject.GetStatic<string>("EXTRA_SUBJECT"), subject);
 		sendIntent.Call<AndroidJavaObject>("putExtra", sendIntentClassObject.GetStatic<string>("EXTRA_TEXT"), text);
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
@@ -276,7 +276,11 @@ public class NativeShare : MonoBehaviour
 
 	public void CaptureScreenshotTexture()
 	{
-		// A factor of 1 captures at the current screen resolution.
+		// A factor of 1 captures at the current screen resolution; the previous capture is freed.
+		if(screenshotTexture != null)
+		{
+			Destroy(screenshotTexture);
+		}
 		screenshotTexture = ScreenCapture.CaptureScreenshotAsTexture(1);
 	}
 

@@ -123,9 +123,8 @@ public class PointCloudPolygon
 
     public override int GetHashCode()
     {
-        // This hash comes from the list reference, not its contents, so polygons that Equals
-        // treats as equal can hash differently.
-        return _clipPts.GetHashCode();
+        // The hash comes from the points in order, as Equals compares them.
+        return _clipPts.Aggregate(_clipPts.Count, (hash, pt) => hash * 31 + pt.GetHashCode());
     }
 
 
@@ -202,8 +201,9 @@ public class PointCloudPolygon
     /// </summary>
     public static bool combinePointCloudShapes(ref List<PointCloudPolygon> polys, float combinedHeight)
     {
-        // Shapes whose worker thread is still running are left out of the union.
-        var shapes = polys.Where(poly => poly._computeState != PointCloudPolygon.ComputingPoly.Computing);
+        // Shapes whose worker thread is still running are left out of the union and kept as they
+        // are; the states are read once, so both passes below see the same shapes.
+        var shapes = polys.Where(poly => poly._computeState != PointCloudPolygon.ComputingPoly.Computing).ToList();
         var shapesPts = shapes.Select(shape => shape._clipPts).ToList();
 
         var solution = new List<List<IntPoint>>();
@@ -233,7 +233,7 @@ public class PointCloudPolygon
                 }
             }
 
-            outPolys = new List<PointCloudPolygon>();
+            outPolys = polys.Where(poly => !shapes.Contains(poly)).ToList();
             foreach (var shape in shapes)
             {
                 var perimRnd = shape._perimGO;

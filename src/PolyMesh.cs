@@ -82,8 +82,9 @@ public class PolyMesh : MonoBehaviour {
             uvs[i] = new Vector2(uv.x / diff.x, uv.y / diff.y);
         }
 
-        // Vertices must be set before triangles, or the new indices could point past the old
-        // vertex array.
+        // The old geometry is cleared first, or a shorter vertex array would be rejected against
+        // the old triangles; vertices must then be set before triangles.
+        mesh.Clear();
         mesh.vertices = verts;
 
         mesh.triangles = indices;

@@ -66,7 +66,9 @@ public class PolyMeshBak : MonoBehaviour {
 
         var indices = tan.Triangulate();
 
-        // Vertices go in before triangles so the indices never refer beyond the vertex array.
+        // The old geometry is cleared first, then vertices go in before triangles so the indices
+        // never refer beyond the vertex array.
+        mesh.Clear();
         mesh.vertices = verts;
         mesh.triangles = indices;
         mesh.RecalculateNormals();

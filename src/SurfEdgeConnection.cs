@@ -121,7 +121,8 @@ public class SurfEdgeConnection {
             var angle = Mathf.Abs(Vector3.AngleBetween(avgDiff, diff));
             var awayDist = diff.magnitude * Mathf.Tan(angle);
 
-            if (awayDist > maxAwayDist)
+            // An end more than a right angle off the run turns back, however close it lies.
+            if (awayDist > maxAwayDist || angle > Mathf.PI / 2)
             {
                 avgDiff.Normalize();
                 var avgDist = (prevLeastEdge.EndPt - firstEdge.StartPt).magnitude;

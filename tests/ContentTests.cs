@@ -87,9 +87,12 @@ public class ContentTests : AppTest
         Assert.Contains("extra android.intent.extra.SUBJECT: Marvel Black Panther", log);
         Assert.Contains("GA event: Sharing/SharedImage/Unframed/0", log);
         Swipe(500);
+        Get<NativeShare>("App").screenshotTexture = new Texture2D(2, 2); // an unframed capture still held
         Press("ShareButton");
         Frames(1);
         Assert.Contains("GA event: Sharing/SharedImage/Framed/3", Log());
+        Assert.True(png.LoadImage(File.ReadAllBytes(DataFile("screenshot.png"))));
+        Assert.Equal(1920, png.height); // the framed render is what is shared
 
         Press("ExitButton");
         Assert.Empty(Dialogs());
@@ -162,6 +165,10 @@ public class ContentTests : AppTest
         Go("PrivacyButton");
         for (int i = 0; i < 5; i++) Press("Title");
         Assert.False(location.AreWeInStore());
+        Log();
+        for (int i = 0; i < 5; i++) Press("Title"); // while the service still waits for its first fix
+        Frames(2);
+        Assert.DoesNotContain("Entered store", Log());
     }
 
     [Fact]

@@ -109,14 +109,16 @@ public class FloorTests : AppTest
         var polys = new List<PointCloudPolygon> { a, c };
         Assert.False(PointCloudPolygon.combinePointCloudShapes(ref polys, -1.4f));
         Assert.Equal(new[] { a, c }, polys);
+        var pending = new PointCloudPolygon(new PointCloudParticle[0]); // its worker never finishes
         int fired = 0;
         a.pollFiring(s => fired++);
         a.pollFiring(s => fired++);
         Assert.Equal(1, fired);
 
-        polys = new List<PointCloudPolygon> { a, b, c };
+        polys = new List<PointCloudPolygon> { a, b, c, pending };
         Assert.True(PointCloudPolygon.combinePointCloudShapes(ref polys, -1.2f));
-        Assert.Equal(2, polys.Count);
+        Assert.Equal(3, polys.Count);
+        Assert.Contains(pending, polys); // kept for a later pass
         var union = polys.Single(p => System.Math.Abs(p.Area()) > 1.5);
         Assert.Equal(1.75, System.Math.Abs(union.Area()), 3);
         Assert.Equal(8, union.polygonPoints().Length);
@@ -148,6 +150,13 @@ public class FloorTests : AppTest
         Assert.All(edges, e => Assert.InRange(e.MidPt.z, 1.9f, 3.1f)); // none from the others
         Assert.All(edges, e => Assert.InRange(e.MidPt.x, -0.6f, 0.6f));
         Assert.NotEmpty(Find("FloorObjects").transform.Cast<Transform>());
+
+        int split = edges.Count;
+        shapes.Add(new PointCloudPolygon(near.Select(p => new IntPoint(p.X, p.Y + 2048)).ToList(), -1.4f)); // more floor in view
+        for (int i = 0; i < 8; i++) hardener.ageEdgeCache(shapes);
+        Wait(1);
+        Assert.True(edges.Count > split);
+        Assert.Equal(edges.Count, edges.Distinct().Count()); // the earlier connections are not split again
     }
 
     [Fact]
@@ -164,6 +173,11 @@ public class FloorTests : AppTest
         Near(pts[3], runs[1].StartPt);
         Near(pts[5], runs[1].EndPt);
         Assert.Equal(runs, chain.getSmoothEdges(0.05f)); // kept until the chain grows
+
+        var turn = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(-1, 0, 0.05f) };
+        var back = Assert.Single(SurfEdgeConnection.simplifyEdgeConnections(
+            Enumerable.Range(0, 3).Reverse().Select(i => new SurfEdgeConnection(new SurfEdge(turn[i], turn[i + 1]))).ToList()));
+        Assert.Equal(2, back.getSmoothEdges(0.5f).Length); // an end turned back starts a new run
     }
 
     [Fact]
@@ -172,13 +186,16 @@ public class FloorTests : AppTest
         InTheWorld();
         var placer = Get<FloorObjectPlacingController>("FloorTracking");
         var prefabs = new List<FloorObjectPrefab> {
-            new FloorObjectPrefab { _name = "Statue", _limit = 1, _requiredLengthSpace = 1f },
+            new FloorObjectPrefab { _name = "Statue", _limit = 2, _requiredLengthSpace = 1f, _floorPrefab = new GameObject("Statue") },
             new FloorObjectPrefab { _name = "Rock", _requiredLengthSpace = 0.3f, _weight = 0.5f } };
         string Pick(float space)
         {
             placer.GetFloorObjectPrefabs(space, prefabs, out var found);
             return string.Join(",", found.Select(f => f._name));
         }
+        Assert.Equal("Statue", Pick(1.2f));
+        var edge = new SurfEdge(new Vector3(0, -1.4f, 2), new Vector3(1.2f, -1.4f, 2));
+        FloorObjectPrefab.CreateObjects(new List<GameObject>(), prefabs.Take(1).ToList(), edge, Camera.main, null); // placing the pick counts it once
         Assert.Equal("Statue", Pick(1.2f));
         Assert.Equal("Rock,Rock,Rock", Pick(1.2f)); // the statue's limit is reached
         Assert.Equal("", Pick(0.3f)); // needs more than its own length
@@ -210,5 +227,15 @@ public class FloorTests : AppTest
         var uv = go.GetComponent<MeshFilter>().mesh.uv;
         Assert.Equal(2f / 6, uv[System.Array.FindIndex(outline, p => p.x == 2 && p.z == 1)].x, 4);
         Assert.Empty(bak.GetComponent<MeshFilter>().mesh.uv);
+
+        var square = new[] { (0, 0), (1, 0), (1, 1), (0, 1) }.Select(p => new Vector3(p.Item1, -1, p.Item2)).ToArray();
+        go.GetComponent<PolyMesh>().regenerateMesh(square); // a smaller outline than before
+        bak.GetComponent<PolyMeshBak>().regenerateMesh(square);
+        foreach (var mesh in new[] { go, bak }.Select(g => g.GetComponent<MeshFilter>().mesh))
+        {
+            Assert.Equal(square, mesh.vertices);
+            Assert.Equal(6, mesh.triangles.Length);
+        }
+        Assert.Equal(4, go.GetComponent<MeshFilter>().mesh.uv.Length);
     }
 }

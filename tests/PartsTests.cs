@@ -100,10 +100,12 @@ public class PartsTests : AppTest
         Assert.True(target.activeSelf);
         Assert.False(target.activeInHierarchy);
 
-        var first = go.AddComponent<GlobalValues>();
+        var old = new GameObject("OldGlobals");
+        var first = old.AddComponent<GlobalValues>();
         var second = new GameObject("Globals").AddComponent<GlobalValues>();
         Assert.Same(second, GlobalValues.instance);
         Assert.True(first == null);
+        Assert.True(old == null); // the older persistent object goes too
 
         var tile = go.AddComponent<ActiveTileData>();
         tile.SetID(5);

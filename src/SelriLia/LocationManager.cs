@@ -63,7 +63,8 @@ namespace SelriLia {
         }
 
         public void DisableLocationServices() {
-            if (IsRunning) {
+            // A service still initializing is stopped too, with its waiting watcher.
+            if (IsRunning || inStoreCoroutine != null) {
                 Debug.Log("Disabling location services");
                 Input.location.Stop();
                 if (inStoreCoroutine != null) {
@@ -157,7 +158,10 @@ namespace SelriLia {
             // waiting is never seen here.
             while (IsRunning) {
                 yield return new WaitUntil(() => AreWeInStore());
-                EnteredStore();
+                // A watcher restarted while still in store has raised this already.
+                if (!inStore) {
+                    EnteredStore();
+                }
                 Debug.Log("Entered store");
                 inStore = true;
                 yield return new WaitWhile(() => AreWeInStore());

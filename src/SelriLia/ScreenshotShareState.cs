@@ -32,15 +32,9 @@ namespace SelriLia {
 
         void OnShareScreenshot()
         {
-            // A texture held in memory is shared when present; otherwise the saved file is shared.
-            if (nativeShare.screenshotTexture != null)
-            {
-                nativeShare.ShareScreenshotTextureWithText(string.Empty, "Marvel Black Panther", "screenshot.png", Application.persistentDataPath);
-            }
-            else
-            {
-                nativeShare.ShareTempScreenshotWithText(string.Empty, "Marvel Black Panther", "screenshot.png", Application.persistentDataPath);
-            }
+            // The saved file is shared: the behaviour has just rendered the framed photo into it, so
+            // an unframed capture still held in memory must not overwrite it.
+            nativeShare.ShareTempScreenshotWithText(string.Empty, "Marvel Black Panther", "screenshot.png", Application.persistentDataPath);
 
             var currentFrameIndex = ((ScreenshotShareStateBehaviour)StateBehaviour).CurrentFrameIndex;
 

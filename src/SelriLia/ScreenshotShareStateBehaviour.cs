@@ -61,7 +61,11 @@ namespace SelriLia
             objectToHide.SetActive(false);
 
             // The texture is sized to the camera's target texture, which PostBindInit set to the
-            // screen size.
+            // screen size. The texture of an earlier share is freed.
+            if (renderedTex != null)
+            {
+                Destroy(renderedTex);
+            }
             renderedTex = new Texture2D(screenshotCamera.targetTexture.width, screenshotCamera.targetTexture.height, TextureFormat.RGB24, false);
             grab = true;
         }
@@ -172,7 +176,10 @@ namespace SelriLia
                 screenshotImage.texture = nativeShare.screenshotTexture;
             }
 
-            dialogManager.PresentDialog(GetComponent<Canvas>(), "Swipe left or right anywhere on the screen to access custom frames!", "OK", () => {Prefs.SetBoolValue("FrameInstructionsSeen", true);});
+            if (!Prefs.GetBoolValue("FrameInstructionsSeen"))
+            {
+                dialogManager.PresentDialog(GetComponent<Canvas>(), "Swipe left or right anywhere on the screen to access custom frames!", "OK", () => {Prefs.SetBoolValue("FrameInstructionsSeen", true);});
+            }
         }
 
         public override System.Collections.Generic.IEnumerable<IBindableObject> GetInjectableObjects()

@@ -132,7 +132,11 @@ namespace SelriLia
         IEnumerator StartSubStateMachine()
         {
             yield return new WaitForEndOfFrame();
-            this.subStateMachine.StartStateMachine();
+            // A change to a state without a sub machine in the same frame has cleared it.
+            if (this.subStateMachine != null)
+            {
+                this.subStateMachine.StartStateMachine();
+            }
         }
 
         void StartStateMachine()

@@ -50,13 +50,18 @@ namespace UnityEngine
         public LocationServiceStatus status { get; private set; }
         public LocationInfo lastData { get; private set; }
 
-        public void Start() => status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+        // The service initializes until it has a fix.
+        public void Start() => status = !isEnabledByUser ? LocationServiceStatus.Failed
+            : lastData.time > 0 ? LocationServiceStatus.Running : LocationServiceStatus.Initializing;
         public void Stop() => status = LocationServiceStatus.Stopped;
 
         // Host feeds. The timestamp counts seconds of the run and always increases.
         public void SetEnabledByUser(bool enabled) => isEnabledByUser = enabled;
-        public void SetLocation(float latitude, float longitude) =>
+        public void SetLocation(float latitude, float longitude)
+        {
             lastData = new LocationInfo { lat = latitude, lon = longitude, time = Math.Max(Time.timeAsDouble, lastData.time + 0.001) };
+            if (status == LocationServiceStatus.Initializing) status = LocationServiceStatus.Running;
+        }
 
         internal void Clear()
         {

@@ -33,12 +33,33 @@ namespace UnityEngine
         static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 
         // As in Unity, the arrays are copied in and out.
-        public Vector3[] vertices { get => Copy(_vertices); set => _vertices = Copy(value); }
+        // As in Unity, a vertex array too short for the current triangles is rejected.
+        public Vector3[] vertices
+        {
+            get => Copy(_vertices);
+            set
+            {
+                value = Copy(value);
+                if (Array.Exists(_triangles, i => i >= value.Length))
+                {
+                    Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array.");
+                    return;
+                }
+                _vertices = value;
+            }
+        }
         public Vector3[] normals { get => Copy(_normals); set => _normals = Copy(value); }
         public Vector2[] uv { get => Copy(_uv); set => _uv = Copy(value); }
         public Matrix4x4[] bindposes { get => Copy(_bindposes); set => _bindposes = Copy(value); }
         public BoneWeight[] boneWeights { get => Copy(_boneWeights); set => _boneWeights = Copy(value); }
         public Bounds bounds { get; set; }
+
+        public void Clear()
+        {
+            _vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _triangles = new int[0];
+            _boneWeights = new BoneWeight[0];
+            bounds = default;
+        }
 
         public int[] triangles
         {
