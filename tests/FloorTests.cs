@@ -109,12 +109,12 @@ public class FloorTests : AppTest
         var polys = new List<PointCloudPolygon> { a, c };
         Assert.False(PointCloudPolygon.combinePointCloudShapes(ref polys, -1.4f));
         Assert.Equal(new[] { a, c }, polys);
-        var pending = new PointCloudPolygon(new PointCloudParticle[0]); // its worker never finishes
         int fired = 0;
         a.pollFiring(s => fired++);
         a.pollFiring(s => fired++);
         Assert.Equal(1, fired);
 
+        var pending = new PointCloudPolygon(new PointCloudParticle[0]); // its worker never finishes
         polys = new List<PointCloudPolygon> { a, b, c, pending };
         Assert.True(PointCloudPolygon.combinePointCloudShapes(ref polys, -1.2f));
         Assert.Equal(3, polys.Count);
