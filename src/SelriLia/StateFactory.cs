@@ -56,11 +56,11 @@ namespace SelriLia
             {
                 throw new ArgumentException("Null or empty parameters sent to StateFactory.BindObject");
             }
-            InjectIntoToNonStateObject(boundObject);
+            InjectIntoNonStateObject(boundObject);
             this.objectParams.Add(name, boundObject);
         }
 
-        internal void InjectIntoToNonStateObject(object boundObject)
+        internal void InjectIntoNonStateObject(object boundObject)
         {
             AssignParamsToNonStateObject(boundObject);
             // PostBindInit runs only after the fields have been assigned.

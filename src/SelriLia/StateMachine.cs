@@ -106,7 +106,7 @@ namespace SelriLia
             var injectables = currentState.GetInjectableObjects();
             if (injectables != null) {
                 foreach (var injectable in injectables) {
-                    this.stateFactory.InjectIntoToNonStateObject(injectable);
+                    this.stateFactory.InjectIntoNonStateObject(injectable);
                 }
             }
 
