@@ -15,7 +15,7 @@ public class ActiveTileData : MonoBehaviour
     {
         // Maps the id into 0..1 across 0..MaxSliderRange and clamps it; with the default range of
         // 10, an id of 5 gives 0.5.
-        ExpectedSliderValue = Mathf.InverseLerp(MinimumSliderRange, MaxSliderRange, id); ;
+        ExpectedSliderValue = Mathf.InverseLerp(MinimumSliderRange, MaxSliderRange, id);
         // ID holds the normalized value, not the id that was passed in.
         ID = ExpectedSliderValue;
     }

@@ -76,7 +76,6 @@ public class FloorObjectPlacingController : MonoBehaviour
     int greedyI = 0;
     if (unPlacedObjs.Count > 0)
     {
-      float minRatio = _config.MinScoreFloorRatio;
       float currMaxScore = unPlacedObjs.Max(x => x.placementScore());
       // Only candidates scoring above this fraction of the best score may be picked, e.g. max 2.0
       // and ratio 0.25 gives 0.5.
@@ -85,7 +84,6 @@ public class FloorObjectPlacingController : MonoBehaviour
       greedyBestFloorObject = unPlacedObjs[0];
       foreach (FloorObjectPrefab floorObject in unPlacedObjs)
       {
-        float cScore = floorObject.placementScore();
         bool scoreHighEnough = floorObject.placementScore() > idealMinScore;
         //try and get at least one that cond is true.
         if ((greedyBestFloorObject == null && scoreHighEnough) ||

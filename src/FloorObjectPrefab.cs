@@ -48,7 +48,7 @@ public class FloorObjectPrefab
     }
     //adjust in case there is still a large amount length units in the edge that still havent been used
     //lets attempt to increment evenly amongst each prefab ...
-    float adjSize = (edge.Length - requireSize) / (float)floorObjectPrefabs.Count;
+    float adjSize = (edge.Length - requireSize) / floorObjectPrefabs.Count;
     Vector3 startPt = edge.StartPt;
     Vector3 normEdge = (edge.EndPt - edge.StartPt).normalized;
     foreach (FloorObjectPrefab floorObjectPrefab in floorObjectPrefabs)

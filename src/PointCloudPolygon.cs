@@ -105,8 +105,7 @@ public class PointCloudPolygon
         }
 
         PointCloudPolygon otherPoly = (PointCloudPolygon)obj;
-        bool eq = false;
-        eq = this._clipPts.Count() == otherPoly._clipPts.Count();
+        bool eq = this._clipPts.Count() == otherPoly._clipPts.Count();
         if(eq){
             for(int i=0; i<this._clipPts.Count(); i++)
             {
@@ -236,9 +235,7 @@ public class PointCloudPolygon
             outPolys = polys.Where(poly => !shapes.Contains(poly)).ToList();
             foreach (var shape in shapes)
             {
-                var perimRnd = shape._perimGO;
-
-                if (perimRnd)
+                if (shape._perimGO)
                 {
                     // The old outline renderers are destroyed after 0.3 s.
                     GameObject.Destroy(shape._perimGO.gameObject,.3f);

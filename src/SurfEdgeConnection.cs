@@ -37,8 +37,6 @@ public class SurfEdgeConnection {
     /// </summary>
     public static List<SurfEdgeConnection> simplifyEdgeConnections(List<SurfEdgeConnection> connectedEdges)
     {
-        int origSizes = connectedEdges.Count;
-
         for (int i = 0; i < connectedEdges.Count; i++)
         {
             var ls1 = connectedEdges[i];
@@ -49,15 +47,12 @@ public class SurfEdgeConnection {
                     continue;
                 }
 
-                if (ls1.combineEdge(connectedEdges[j]))
-                {
-                }
+                ls1.combineEdge(connectedEdges[j]);
             }
         }
 
         var newLines = connectedEdges.Where(ce => !ce.isEmpty).ToList();
-        var newSizes = newLines.Count;
-        
+
         return newLines;
     }
 

@@ -199,10 +199,7 @@ namespace SelriLia
 			
 			if(!HasTransitionBehavior(TransitionBehavior.skipAnimation, arguments) && TransitionScreen_Controller.instance) {
 				//beef up to prevent leaving transitions before filled
-				yield return new WaitUntil(() => {
-					bool isFullTransition = true;
-					return TransitionScreen_Controller.instance.isFilled == isFullTransition;
-				});
+				yield return new WaitUntil(() => TransitionScreen_Controller.instance.isFilled);
 			}
 
 			if(hasAnimator) {
