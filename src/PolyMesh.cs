@@ -57,10 +57,10 @@ public class PolyMesh : MonoBehaviour {
         var mesh = _mf.mesh;
 
         _v2s = convertToVector2(verts);
-        var tan = new Triangulator(_v2s);
+        var triangulator = new Triangulator(_v2s);
 
 
-        var indices = tan.Triangulate();
+        var indices = triangulator.Triangulate();
 
         var x1 = 0f;
         var y1 = 0f;

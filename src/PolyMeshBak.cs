@@ -62,9 +62,9 @@ public class PolyMeshBak : MonoBehaviour {
         var mesh = _mf.mesh;
 
         _v2s = convertToVector2(verts);
-        var tan = new Triangulator(_v2s);
+        var triangulator = new Triangulator(_v2s);
 
-        var indices = tan.Triangulate();
+        var indices = triangulator.Triangulate();
 
         // The old geometry is cleared first, then vertices go in before triangles so the indices
         // never refer beyond the vertex array.

@@ -63,18 +63,18 @@ public class SpecialOfferTileGeneration : MonoBehaviour
             // and keep counting up on later calls.
             CurrentSliderSlot++;
 
-            GameObject itemXslot = Instantiate(SpecialOfferTile, this.transform.position, this.transform.rotation);
+            GameObject tile = Instantiate(SpecialOfferTile, this.transform.position, this.transform.rotation);
             // With worldPositionStays set to false each tile takes its layout from the holder. The
             // holder is found by tag and must exist when Start runs.
-            itemXslot.transform.SetParent(SpecialOfferHolder.transform, false);
+            tile.transform.SetParent(SpecialOfferHolder.transform, false);
             // Only the first Text found under the tile gets the name.
-            Text nameText = itemXslot.GetComponentInChildren<Text>();
+            Text nameText = tile.GetComponentInChildren<Text>();
             nameText.text = specialOffer.GetName();
-            itemXslot.transform.tag = "Tile";
+            tile.transform.tag = "Tile";
             // Each tile gets the total count and its own slot. ActiveTileData turns these into the
             // slider value at which that tile is in focus.
-            itemXslot.GetComponent<ActiveTileData>().SetMaxSliderRange(offersList.Count);
-            itemXslot.GetComponent<ActiveTileData>().SetID(CurrentSliderSlot);
+            tile.GetComponent<ActiveTileData>().SetMaxSliderRange(offersList.Count);
+            tile.GetComponent<ActiveTileData>().SetID(CurrentSliderSlot);
         }
     }
 }

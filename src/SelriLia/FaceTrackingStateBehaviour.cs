@@ -213,12 +213,12 @@ namespace SelriLia
                     float middleY = featurePointPositions[4];
                     float bottomY = featurePointPositions[7];
 
-                    float topBottomSeparation = Mathf.Abs(topY - middleY);
+                    float topMiddleSeparation = Mathf.Abs(topY - middleY);
                     float bottomMiddleSeparation = Mathf.Abs(middleY - bottomY);
 
                     // Each ratio is padded distance over the model's reference length; for example
                     // 0.09 padded over a length of 0.1 gives a scale of 0.9.
-                    float verticalTopRatio = (topBottomSeparation + maskPadding.y) / headMeasurements[0].Length;
+                    float verticalTopRatio = (topMiddleSeparation + maskPadding.y) / headMeasurements[0].Length;
                     float verticalBottomRatio = (bottomMiddleSeparation + maskPadding.y) / headMeasurements[1].Length;
                     float verticalRatio = ((verticalTopRatio + verticalBottomRatio) / 2);
 
@@ -233,12 +233,12 @@ namespace SelriLia
                     float averageHorizontalSeparation = ((horizontalLeftSeparation + horizontalRightSeparation) / 2) + maskPadding.x;
                     float horizontalRatio = averageHorizontalSeparation / headMeasurements[2].Length;
 
-                    float zLeftX = featurePointPositions[11];
-                    float zMiddleX = featurePointPositions[14];
-                    float zRightX = featurePointPositions[17];
+                    float zLeft = featurePointPositions[11];
+                    float zMiddle = featurePointPositions[14];
+                    float zRight = featurePointPositions[17];
 
-                    float zHorizontalLeftSeparation = Mathf.Abs(zLeftX - zMiddleX);
-                    float zHorizontalRightSeparation = Mathf.Abs(zLeftX - zRightX);
+                    float zHorizontalLeftSeparation = Mathf.Abs(zLeft - zMiddle);
+                    float zHorizontalRightSeparation = Mathf.Abs(zLeft - zRight);
                     float averageZSeparation = ((zHorizontalLeftSeparation + zHorizontalRightSeparation) / 2) + maskPadding.z;
                     float zRatio = averageZSeparation / headMeasurements[3].Length;
 

@@ -25,7 +25,7 @@ namespace SelriLia
         [SerializeField]
         private string debugHtmlAssetLocation;
 
-        private int tapPower;
+        private int tapCount;
 
         private float lastTapTime;
 
@@ -104,13 +104,13 @@ namespace SelriLia
         /// </summary>
         public void OnSecretTap()
         {
-            tapPower++;
+            tapCount++;
 
-            Debug.Log("Secret tap! " + tapPower);
+            Debug.Log("Secret tap! " + tapCount);
 
-            if(tapPower >= tapRequirement)
+            if(tapCount >= tapRequirement)
             {
-                tapPower = 0;
+                tapCount = 0;
 
                 locationManager.ToggleLocationFaking();
 
